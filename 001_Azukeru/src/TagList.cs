@@ -1,0 +1,8 @@
+namespace Azukeru
+{
+    public struct TagList
+    {
+        public string tagName;
+        public string useTime;
+    }
+}
