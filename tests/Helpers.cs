@@ -39,7 +39,7 @@ namespace Tests
             ProcessStartInfo info = new ProcessStartInfo(file, args);
             info.UseShellExecute = false;
             info.WorkingDirectory = workDir;
-            info.RedirectStandardOutput = info.RedirectStandardError = true;
+            info.RedirectStandardOutput = info.RedirectStandardError = info.RedirectStandardInput = true;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["FONTCONFIG_FILE"] = Path.Combine(Root, "stubs", "fonts.conf");
             Process process = new Process { StartInfo = info };

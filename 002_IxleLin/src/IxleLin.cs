@@ -142,7 +142,7 @@ namespace IxleLin
             //  保存実行と対象の判定
             if ((IsLeadContact.Contains("Contact") == true))
             {
-                if (IsCreateAccount.Contains("Account"))
+                if (IsCreateAccount.Equals("Account"))
                 {
                     // 取引先責任者へ追加と取引先が存在していないとAccountを作成する
                     er = this.SaveDataToContactAddAccount(ref writedContactCount);
