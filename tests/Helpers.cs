@@ -72,6 +72,23 @@ namespace Tests
             throw new Exception("stand-in did not start: " + output);
         }
 
+        /// <summary>
+        /// Copies a program's build to the folder, with its config's real service address
+        /// pointed at a stand-in, and returns the copied exe.
+        /// </summary>
+        public static string CopyProgram(string program, string exe, string address, string standIn, string dir)
+        {
+            string bin = Path.Combine(dir, "bin");
+            Directory.CreateDirectory(bin);
+            foreach (string file in Directory.GetFiles(Path.Combine(Root, program, "src", "bin", "Debug")))
+            {
+                File.Copy(file, Path.Combine(bin, Path.GetFileName(file)), true);
+            }
+            string config = Path.Combine(bin, exe + ".config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace(address, standIn));
+            return Path.Combine(bin, exe);
+        }
+
         public static void Stop(Process process)
         {
             if (!process.HasExited)

@@ -82,7 +82,7 @@ namespace ObroLor
             }
 
             // The saved name keeps no extension, and an existing file of that name is overwritten.
-            newImage.Save(di.FullName + "\\" + filename, System.Drawing.Imaging.ImageFormat.Png);
+            newImage.Save(Path.Combine(di.FullName, filename), System.Drawing.Imaging.ImageFormat.Png);
                 
             image.Dispose();
         }

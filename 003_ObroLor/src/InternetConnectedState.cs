@@ -8,7 +8,7 @@ namespace ObroLor {
         // 戻り値が true のとき接続を確認できており
         // false のとき接続を確認できていない
         public bool IsInternetConnected() {
-            string url = "https://accounts.google.com/";
+            string url = System.Configuration.ConfigurationManager.AppSettings["ConnectionCheckURL"];
 
             // WebRequest オブジェクトを作成
             HttpWebRequest req = null;

@@ -35,15 +35,8 @@ namespace Tests.IxleLin
 
         Process Run(string args)
         {
-            string bin = Path.Combine(sf.Dir, "bin");
-            Directory.CreateDirectory(bin);
-            foreach (string file in Directory.GetFiles(Path.Combine(Helpers.Root, "002_IxleLin", "src", "bin", "Debug")))
-            {
-                File.Copy(file, Path.Combine(bin, Path.GetFileName(file)), true);
-            }
-            string config = Path.Combine(bin, "IxleLin.exe.config");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("https://login.salesforce.com", "http://127.0.0.1:8802"));
-            app = Helpers.Start("mono", Path.Combine(bin, "IxleLin.exe") + " " + args, sf.Dir, output);
+            string exe = Helpers.CopyProgram("002_IxleLin", "IxleLin.exe", "https://login.salesforce.com", "http://127.0.0.1:8802", sf.Dir);
+            app = Helpers.Start("mono", exe + " " + args, sf.Dir, output);
             app.StandardInput.Close();
             return app;
         }

@@ -49,7 +49,7 @@ namespace ObroLor.RefreshToken
             log.AddLog("RefreshTokenManager", "InitRefreshToken", "start");
 
             // トークン取得URL
-            String url = "https://accounts.google.com/o/oauth2/token";
+            String url = System.Configuration.ConfigurationManager.AppSettings["TokenURL"];
 
             /* リクエストパラメーターの組み立て */
             StringBuilder postDataBuilder = new StringBuilder();
