@@ -4,11 +4,7 @@
 //------------------------------------------------------------------------------
 
 namespace IxleLin.sforce {
-    using System.ComponentModel;
     using System.Configuration;
-    using System.Web.Services;
-    using System.Web.Services.Protocols;
-    using System.Xml.Serialization;
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
