@@ -42,7 +42,7 @@ class Handler(BaseHTTPRequestHandler):
             text = "<%sResponse>%s</%sResponse>" % (local(call.tag), body, local(call.tag))
         except Fault as fault:
             status = 500
-            text = "<soapenv:Fault><faultcode>sf:%s</faultcode><faultstring>%s</faultstring></soapenv:Fault>" % fault.args
+            text = "<soapenv:Fault><faultcode xmlns=\"\">sf:%s</faultcode><faultstring xmlns=\"\">%s</faultstring></soapenv:Fault>" % fault.args
         data = ('<?xml version="1.0" encoding="UTF-8"?><soapenv:Envelope xmlns:soapenv="http://schemas.xmlsoap.org/soap/envelope/"'
                 ' xmlns="urn:enterprise.soap.sforce.com" xmlns:sf="urn:sobject.enterprise.soap.sforce.com"'
                 ' xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance"><soapenv:Body>%s</soapenv:Body></soapenv:Envelope>' % text).encode()

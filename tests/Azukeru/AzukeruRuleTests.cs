@@ -14,8 +14,8 @@ namespace Tests.Azukeru
         public void TheCsvGivesEveryNonEmptyFieldWithoutItsQuotes()
         {
             string csv = Path.Combine(Helpers.TempDir(), "list.csv");
-            File.WriteAllText(csv, "\"C:\\a b.jpg\", d.txt\n\n,e.png,\n");
-            Assert.Equal(new string[] { "C:\\a b.jpg", "d.txt", "e.png" }, new ConvertCSV().GetFilePathFromCSV(csv));
+            File.WriteAllText(csv, "\"C:\\a b.jpg\", d.txt\n\n,e.png,\n\"/r, \"\"f\"\".txt\",/b.txt\n");
+            Assert.Equal(new string[] { "C:\\a b.jpg", "d.txt", "e.png", "/r, \"f\".txt", "/b.txt" }, new ConvertCSV().GetFilePathFromCSV(csv));
         }
 
         [Fact]
