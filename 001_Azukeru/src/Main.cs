@@ -206,7 +206,16 @@ namespace Azukeru
                 // entered.
                 requestResponse.HTTP_FILE_ID = stackFileID.Peek();
                 ret = uploadClient.CreateFolder(UriList.defaultFolderName);
+                if (ret != StateList.SUCCESS)
+                {
+                    messageOutput.Message(ret, PhaseList.CREATE_FOLDER);
+                }
                 ret = uploadClient.GetFolderList(false, myFolderID, "folder");
+                if (ret != StateList.SUCCESS)
+                {
+                    messageOutput.Message(ret, PhaseList.FOLDER_LIST);
+                    return;
+                }
                 folderArrayList = GetFolderInfo();
                 isDefaultFolderExist = GetSpecifiedFolder(UriList.defaultFolderName, ref destFileID);
             }
@@ -720,17 +729,20 @@ namespace Azukeru
                 return;
             }
 
-            // Pops happen before the listing is fetched. The button is visible only when Count >
-            // 1, so one entry remains for Peek.
-            stackFileID.Pop();
-            stackFileName.Pop();
-            stackFilePath.Pop();
+            // Pops happen before the listing is fetched, and are pushed back when it fails. The
+            // button is visible only when Count > 1, so one entry remains for Peek.
+            string fileID = stackFileID.Pop();
+            string fileName = stackFileName.Pop();
+            string filePath = stackFilePath.Pop();
 
             logWriter.AddLog(string.Format("filePath: {0}", stackFilePath.Peek()));
             logWriter.AddLog(string.Format("fileID: {0}", stackFileID.Peek()));
             ret = uploadClient.GetFolderList(false, stackFileID.Peek(), "folder");
             if (ret != StateList.SUCCESS)
             {
+                stackFileID.Push(fileID);
+                stackFileName.Push(fileName);
+                stackFilePath.Push(filePath);
                 messageOutput.Message(ret, PhaseList.FOLDER_LIST);
                 return;
             }
@@ -755,6 +767,10 @@ namespace Azukeru
                     return;
                 }
 
+                // Copies from which the stacks are restored when the listing fails.
+                string[] fileIDs = stackFileID.Reverse().ToArray();
+                string[] fileNames = stackFileName.Reverse().ToArray();
+                string[] filePaths = stackFilePath.Reverse().ToArray();
                 while (stackFileName.Count > 0)
                 {
                     if (((LinkLabel)sender).Text == stackFileName.Peek())
@@ -771,6 +787,9 @@ namespace Azukeru
                 ret = uploadClient.GetFolderList(false, stackFileID.Peek(), "folder");
                 if (ret != StateList.SUCCESS)
                 {
+                    stackFileID = new Stack<String>(fileIDs);
+                    stackFileName = new Stack<String>(fileNames);
+                    stackFilePath = new Stack<String>(filePaths);
                     messageOutput.Message(ret, PhaseList.FOLDER_LIST);
                     return;
                 }
@@ -859,6 +878,13 @@ namespace Azukeru
             Transfer dialog = new Transfer(Transfer_DoWork, uploadFiles, tags);
             this.Hide();
             DialogResult result = dialog.ShowDialog(this);
+            // The stop button closes the dialog at once, while the worker still sends its current
+            // file and blanks it in uploadFiles; the unsent files are kept only after that.
+            while (dialog.BackgroundWorker.IsBusy)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
 
             if (result == DialogResult.Cancel)
             {
@@ -868,7 +894,8 @@ namespace Azukeru
             {
                 Exception error = dialog.Error;
                 logWriter.AddLog(String.Format("エラー: " + error.Message));
-                // ret here holds the last value the worker stored.
+                // ret may still hold the success of the file before the error.
+                ret = StateList.SERVER_ERROR;
                 messageOutput.Message(ret, PhaseList.UPLOAD);
             }
             else if (result == DialogResult.OK)
@@ -881,7 +908,7 @@ namespace Azukeru
             dialog.Dispose();
 
             /* アップロード終了 */
-            if (ret == StateList.SUCCESS)
+            if (result == DialogResult.OK && ret == StateList.SUCCESS)
             {
                 Close();
                 return;

@@ -201,5 +201,29 @@ namespace Tests.Azukeru
             Assert.Contains("/c.txt", listing);
             Assert.Equal(1, listing.Split(new string[] { "/a.txt" }, StringSplitOptions.None).Length - 1);
         }
+
+        [Fact]
+        public void AStoppedTransferKeepsTheUnsentFilesForTheNextTry()
+        {
+            // Sending the named pipe waits until it is written, so the stop comes during that upload.
+            string pipe = Path.Combine(dir, "pipe.txt");
+            Helpers.Start("mkfifo", pipe, dir).WaitForExit();
+            File.WriteAllText(csv, "a.txt," + pipe + ",b.txt\n");
+            Process process = StartMain();
+            Helpers.Click(Helpers.Window(MainTitle), W, 605, 535);
+            Helpers.Click(Helpers.Window("転送中"), W, 322, 95);
+            Helpers.Start("timeout", "20 sh -c \"echo c > " + pipe + "\"", dir).WaitForExit();
+            Assert.False(process.WaitForExit(3000));
+            UploadClient client = Client();
+            Assert.Contains("/pipe.txt", Listing(client, DefaultFolderID(client)));
+            Assert.DoesNotContain("/b.txt", client.FoderListResponseBody);
+
+            Helpers.Click(Helpers.Window(MainTitle), W, 605, 535);
+            Helpers.Answer("転送");
+            Assert.True(Helpers.Exits(process));
+            string listing = Listing(client, DefaultFolderID(client));
+            Assert.Contains("/b.txt", listing);
+            Assert.Equal(1, listing.Split(new string[] { "/pipe.txt" }, StringSplitOptions.None).Length - 1);
+        }
     }
 }
