@@ -221,7 +221,7 @@ namespace ObroLor
 
             // A leading zero byte with an even length is treated as UTF-16BE only when every pair
             // is zero followed by a printable ASCII byte; any other pair makes it binary.
-            if (b1 == 0 && datasize % 2 == 0)
+            if (datasize > 0 && b1 == 0 && datasize % 2 == 0)
             {
                 for (i = 0; i < datasize; i += 2)
                 {
@@ -235,7 +235,7 @@ namespace ObroLor
 
             // Mirror of the UTF-16BE test: every pair must be a printable ASCII byte followed by
             // zero.
-            if (b2 == 0 && datasize % 2 == 0)
+            if (datasize > 0 && b2 == 0 && datasize % 2 == 0)
             {
                 for (i = 0; i < datasize; i += 2)
                 {

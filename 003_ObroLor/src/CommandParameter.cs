@@ -22,21 +22,21 @@ namespace ObroLor {
             for (int i = 0; i < cmdLine.Length; i++) {
                 switch (cmdLine [i]) {
                 case "/d":
-                    dbFilePath = cmdLine [i + 1];
+                    if (i + 1 < cmdLine.Length) dbFilePath = cmdLine [i + 1];
                     //DBファイルのフルパス
                     break;
                 case "/x":
                     // int.Parse throws FormatException when the value is not numeric.
-                    screenX = int.Parse (cmdLine [i + 1]);
+                    if (i + 1 < cmdLine.Length) screenX = int.Parse (cmdLine [i + 1]);
                     break;
                 case "/y":
-                    screenY = int.Parse (cmdLine [i + 1]);
+                    if (i + 1 < cmdLine.Length) screenY = int.Parse (cmdLine [i + 1]);
                     break;
                 case "/ca":
                     accountChangeFlag = true;
                     break;
                 case "/p":
-                    password = (cmdLine [i + 1]);
+                    if (i + 1 < cmdLine.Length) password = (cmdLine [i + 1]);
                     break;
                 }
             }

@@ -49,42 +49,45 @@ namespace ObroLor
 
 
             string filename = Path.GetFileNameWithoutExtension(imagefilePath);
-            var image = new Bitmap(imagefilePath);
-
-            ratio = scale / image.Width;
-
-            // The ratio is floored to two decimals, so output can be narrower than 800. Example: a
-            // 1000-pixel-wide image gives 0.8 and 800 pixels; a 1200-wide image gives 0.66 and
-            // 792, not 800.
-            ratio = ToRoundDown(scale / image.Width, 2);
-
-
-            int newWidth = (int)ToRoundDown(image.Width * ratio, 0);
-            int newHeight = (int)ToRoundDown(image.Height * ratio, 0);
-
-            // Images narrower than 800 pixels get a ratio above 1 and are enlarged.
-            var newImage = new Bitmap(image, newWidth, newHeight);
-
-
-            if (side == 0)
+            using (var image = new Bitmap(imagefilePath))
             {
-                if (!File.Exists(gcFolderPath + "ForeGC"))
-                {
-                    di = Directory.CreateDirectory(gcFolderPath + "ForeGC");
-                }
-            }
-            else if(side == 1)
-            {
-                if (!File.Exists(gcFolderPath + "ForeGC"))
-                {
-                    di = Directory.CreateDirectory(gcFolderPath + "BackGC");
-                }
-            }
 
-            // The saved name keeps no extension, and an existing file of that name is overwritten.
-            newImage.Save(Path.Combine(di.FullName, filename), System.Drawing.Imaging.ImageFormat.Png);
+                ratio = scale / image.Width;
+
+                // The ratio is floored to two decimals, so output can be narrower than 800. Example: a
+                // 1000-pixel-wide image gives 0.8 and 800 pixels; a 1200-wide image gives 0.66 and
+                // 792, not 800.
+                ratio = ToRoundDown(scale / image.Width, 2);
+
+
+                int newWidth = (int)ToRoundDown(image.Width * ratio, 0);
+                int newHeight = (int)ToRoundDown(image.Height * ratio, 0);
+
+                // Images narrower than 800 pixels get a ratio above 1 and are enlarged.
+                using (var newImage = new Bitmap(image, newWidth, newHeight))
+                {
+
+
+                    if (side == 0)
+                    {
+                        if (!File.Exists(gcFolderPath + "ForeGC"))
+                        {
+                            di = Directory.CreateDirectory(gcFolderPath + "ForeGC");
+                        }
+                    }
+                    else if(side == 1)
+                    {
+                        if (!File.Exists(gcFolderPath + "ForeGC"))
+                        {
+                            di = Directory.CreateDirectory(gcFolderPath + "BackGC");
+                        }
+                    }
+
+                    // The saved name keeps no extension, and an existing file of that name is overwritten.
+                    newImage.Save(Path.Combine(di.FullName, filename), System.Drawing.Imaging.ImageFormat.Png);
                 
-            image.Dispose();
+                }
+            }
         }
         /// <summary>
         /// Truncates toward zero at iDigits decimals: 1.239 with 2 gives 1.23, -1.239 gives -1.23.

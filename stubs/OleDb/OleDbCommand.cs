@@ -5,10 +5,11 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-    public class OleDbCommand
+    public class OleDbCommand : IDisposable
     {
         private string commandText;
         private OleDbConnection connection;
+        private SqliteCommand command;
 
         public List<OleDbParameter> Parameters = new List<OleDbParameter>();
 
@@ -20,7 +21,7 @@ namespace System.Data.OleDb
 
         private SqliteCommand Command()
         {
-            SqliteCommand command = new SqliteCommand(commandText, connection.connection);
+            command = new SqliteCommand(commandText, connection.connection);
             foreach (OleDbParameter parameter in Parameters)
             {
                 command.Parameters.Add(new SqliteParameter { Value = parameter.Value ?? DBNull.Value });
@@ -36,6 +37,14 @@ namespace System.Data.OleDb
         public int ExecuteNonQuery()
         {
             return Command().ExecuteNonQuery();
+        }
+
+        public void Dispose()
+        {
+            if (command != null)
+            {
+                command.Dispose();
+            }
         }
     }
 

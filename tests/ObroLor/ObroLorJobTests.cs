@@ -56,10 +56,10 @@ namespace Tests.ObroLor
             }
         }
 
-        string Start()
+        string Start(string more = "")
         {
             string exe = Helpers.CopyProgram("003_ObroLor", "ObroLor.exe", "https://accounts.google.com", "http://127.0.0.1:8803", dir);
-            app = Helpers.Start("mono", exe + " /d " + db + " /p secret", dir, output);
+            app = Helpers.Start("mono", exe + " /d " + db + " /p secret" + more, dir, output);
             return Helpers.Window(Title);
         }
 
@@ -88,7 +88,8 @@ namespace Tests.ObroLor
             Helpers.Click(window, 1, 369, 114);
             Assert.True(Helpers.Exits(app));
             File.Delete(Path.Combine(dir, "ObroLor.log"));
-            Start();
+            // A value switch given last, with no value, is passed over.
+            Start(" /x");
             Assert.Contains("GetRefreshToken: success", Log());
         }
 

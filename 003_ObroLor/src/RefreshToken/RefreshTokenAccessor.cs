@@ -62,7 +62,7 @@ namespace ObroLor.RefreshToken
             l.AddLog("RefreshTokenAccessor", "GetRefreshToken", "start");
 
             // Only the first row for the google server is read; any later rows are ignored.
-            OleDbCommand cmd = new OleDbCommand("SELECT SynchronizeRefreshToken FROM SynchronizeInfoTable WHERE SynchronizeServer=\"google\"", connection);
+            using (OleDbCommand cmd = new OleDbCommand("SELECT SynchronizeRefreshToken FROM SynchronizeInfoTable WHERE SynchronizeServer=\"google\"", connection))
             // Disposing the reader at every return frees the connection for the next command.
             using (OleDbDataReader reader = cmd.ExecuteReader())
             {
@@ -137,6 +137,7 @@ namespace ObroLor.RefreshToken
             // Zero rows are updated when no google row exists, since this statement never inserts
             // one.
             int success = cmd.ExecuteNonQuery();
+            cmd.Dispose();
 
             l.AddLog("RefreshTokenAccessor", "SetRefreshToken", "success rows = " + success);
         }

@@ -130,9 +130,14 @@ namespace ObroLor.RefreshToken
                 {
                     log.AddLog("RefreshTokenManager", "InitRefreshToken", "Exception 4");
                     // Exceptions other than WebException, such as a JSON parse error or a database
-                    // error, pass through unchanged and the accessor is not closed.
+                    // error, pass through unchanged.
                     throw new RefreshTokenException(RefreshTokenException.ERROR_INTERNET_CONNECTION);
                 }
+            }
+            finally
+            {
+                // A database error after Open would otherwise leave the shared connection open.
+                acc.Close();
             }
 
         }
