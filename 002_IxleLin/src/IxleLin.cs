@@ -159,8 +159,8 @@ namespace IxleLin
                 er = this.SaveDataToLead(ref writedLeadCount);
             }
 
-            // er is true even when login failed or no record was written. Only a false from an
-            // empty input skips this block.
+            // er is true even when no record was written. A false from an empty input or a failed
+            // login skips this block.
             if (er == true)
             {
                 transmit.SetButtonText("完了");
@@ -258,7 +258,7 @@ namespace IxleLin
                                 contact.MailingStreet = Persons[200 * k + j].Address_3_A;
                                 contact.Description = Persons[200 * k + j].Memo;
                             //会社名の処理
-                            if (contact.LastName.Length > 0)
+                            if (Persons[200 * k + j].CName.Length > 0)
                             {
                                 // Each lookup reads every Account, so the cost grows with the rows
                                 // times the accounts.
@@ -333,12 +333,12 @@ namespace IxleLin
                 {
                     transmit.SetText("Salesforceへログインできません");
                     transmit.ShowErrorMessage(3, "Salesforceへログインできませんでした。 ID、パスワード、セキュリティトークンをご確認ください。");
+                    return (false);
                 }
             }
             else
             {
-                // Returns false only for an empty input. A login failure shows its error and still
-                // returns true.
+                // Returns false for an empty input, as for a failed login after its error is shown.
                 return (false);
             }
             return (true);
@@ -504,6 +504,7 @@ namespace IxleLin
                 {
                     transmit.SetText("Salesforceへログインできません");
                     transmit.ShowErrorMessage(3, "Salesforceへログインできませんでした。ID、パスワード、セキュリティトークンをご確認ください。");
+                    return (false);
                 }
             }
             else
@@ -685,6 +686,7 @@ namespace IxleLin
                 {
                     transmit.SetText("Salesforceへログインできません");
                     transmit.ShowErrorMessage(3, "Salesforceへログインできませんでした。ID、パスワード、セキュリティトークンをご確認ください。");
+                    return (false);
                 }
             }
             else

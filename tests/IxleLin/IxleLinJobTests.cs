@@ -103,6 +103,8 @@ namespace Tests.IxleLin
 
             process = Send("Lead", "NoAccount", sf.Cards(new[] { SalesforceStub.Row(0, "会社", "") }), "WRONG");
             Helpers.Answer("エラー");
+            // No completion is shown for the seconds it would stay.
+            Assert.True(process.WaitForExit(2000));
             Ends(process, 3);
             Assert.Empty(sf.Stored("Lead"));
         }
