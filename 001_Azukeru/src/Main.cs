@@ -88,7 +88,7 @@ namespace Azukeru
 
             if (args.Length <= 1)
             {
-                Environment.Exit((int)StateList.INVALID_COMMAND_PARAM);
+                Environment.Exit(StateList.INVALID_COMMAND_PARAM);
             }
 
             for (int i = 1; i < args.Length; i++)
@@ -609,9 +609,8 @@ namespace Azukeru
         {
             this.folderListView.BeginUpdate();
 
-            int n = e.Column;
             // A single String comparer mode is set, matching the one column.
-            this.folderListViewItemSorter.Column = n;
+            this.folderListViewItemSorter.Column = e.Column;
             this.folderListView.Sort();
 
             this.folderListView.EndUpdate();
@@ -708,8 +707,7 @@ namespace Azukeru
         {
             this.uploadFileListView.BeginUpdate();
 
-            int n = e.Column;
-            this.uploadFileListViewItemSorter.Column = n;
+            this.uploadFileListViewItemSorter.Column = e.Column;
             this.uploadFileListView.Sort();
 
             this.uploadFileListView.EndUpdate();
@@ -971,7 +969,7 @@ namespace Azukeru
                 // Uploading stops at the first failure. Files before it are already blanked in
                 // uploadFiles, and the failing file and later ones are kept.
                 ret = uploadClient.FileUpload(filePaths[i], tags);
-                if (ret != (int)StateList.SUCCESS)
+                if (ret != StateList.SUCCESS)
                 {
                     break;
                 }
