@@ -98,7 +98,6 @@ namespace IxleLin
             Console.WriteLine("FilePath: {0}", FilePath);
             // Checks run in order of cost: network first, then the file, then parsing. Each
             // failure shows its error, closes the dialog and returns before any login.
-            String FName = Path.GetFileName(FilePath);
 
             //ログイン処理
 
@@ -539,13 +538,13 @@ namespace IxleLin
                         System.Console.WriteLine("");
                         for (int i = 0; i < qr.records.Length; ++i)
                         {
-                            sforce.Account aContact = (sforce.Account)qr.records[i];
+                            sforce.Account anAccount = (sforce.Account)qr.records[i];
                             //あいまい調査は不可との結論'11/5/17 に従う。
-                            if (aContact.Name.Equals(svalue))
+                            if (anAccount.Name.Equals(svalue))
                             {
-                                cId = aContact.Id;
-                                System.Console.WriteLine("Account " + (i + 1) + ": " + aContact.Name);
-                                System.Console.WriteLine("Account.Id " + (i + 1) + ": " + aContact.Id);
+                                cId = anAccount.Id;
+                                System.Console.WriteLine("Account " + (i + 1) + ": " + anAccount.Name);
+                                System.Console.WriteLine("Account.Id " + (i + 1) + ": " + anAccount.Id);
                                 // This break leaves only the current page. Later pages are still
                                 // fetched, and a later match overwrites cId, so the last match
                                 // wins when names are duplicated.
@@ -604,52 +603,52 @@ namespace IxleLin
 	                    }else{
 		                    blockCounts = 200;	//最大値
 	                    }
-	                    sforce.sObject[] contacts = new sforce.sObject[blockCounts];
+	                    sforce.sObject[] leads = new sforce.sObject[blockCounts];
 	                    for (uint j = 0; j < blockCounts; j++)
 	                    {
-	                        sforce.Lead contact = new sforce.Lead();
-	                        contact.FirstName = Persons[200*k+j].FName;
-	                        contact.LastName = Persons[200*k+j].LName;
+	                        sforce.Lead lead = new sforce.Lead();
+	                        lead.FirstName = Persons[200*k+j].FName;
+	                        lead.LastName = Persons[200*k+j].LName;
 	                        // The Company value must be non-empty, so a row without a company name
 	                        // gets a fixed placeholder.
 	                        if (Persons[200*k+j].CName.Length > 0)
 	                        {
-	                            contact.Company = Persons[200*k+j].CName;
+	                            lead.Company = Persons[200*k+j].CName;
 	                        }
 	                        else
 	                        {
-	                            contact.Company = "社名なし";
+	                            lead.Company = "社名なし";
 	                        }
-	                        contact.Title = Persons[200*k+j].Title;
-	                        contact.Phone = Persons[200*k+j].Tel1_A;
-	                        contact.MobilePhone = Persons[200*k+j].Tel2_A;
-	                        contact.Fax = Persons[200*k+j].Fax_A;
+	                        lead.Title = Persons[200*k+j].Title;
+	                        lead.Phone = Persons[200*k+j].Tel1_A;
+	                        lead.MobilePhone = Persons[200*k+j].Tel2_A;
+	                        lead.Fax = Persons[200*k+j].Fax_A;
 								//Email訂正
 								string sempl = Persons[200*k+j].Email_A;
 								int iatI = sempl.IndexOf("@");
 								int idotI = sempl.IndexOf(".");
 								if ((iatI > 0) && (idotI > 0) && (iatI < sempl.Length) && (idotI < sempl.Length))
 								{
-	                        	contact.Email = Persons[200*k+j].Email_A;	
+	                        	lead.Email = Persons[200*k+j].Email_A;	
 								}
 								else
 								{
-									contact.Email = "";
+									lead.Email = "";
 								}
 	                        // Only the Lead mode sends Url_A.
-	                        contact.Website = Persons[200*k+j].Url_A;
-	                        contact.PostalCode = Persons[200*k+j].Zip_A;
-	                        contact.State = Persons[200*k+j].Address_1_A;
-	                        contact.City = Persons[200*k+j].Address_2_A;
-	                        contact.Street = Persons[200*k+j].Address_3_A;
-	                        contact.Description = Persons[200*k+j].Memo;
+	                        lead.Website = Persons[200*k+j].Url_A;
+	                        lead.PostalCode = Persons[200*k+j].Zip_A;
+	                        lead.State = Persons[200*k+j].Address_1_A;
+	                        lead.City = Persons[200*k+j].Address_2_A;
+	                        lead.Street = Persons[200*k+j].Address_3_A;
+	                        lead.Description = Persons[200*k+j].Memo;
 
-	                        contacts[j] = contact;
+	                        leads[j] = lead;
 	                        transmit.GetTransmitDataSize(200*k+j+1);
 	                    }
 	                    try
 	                    {
-	                        SaveResult[] saveResults = binding.create(contacts);
+	                        SaveResult[] saveResults = binding.create(leads);
 	                        for (int j = 0; j < saveResults.Length; j++)
 	                        {
 	                            if (saveResults[j].success)
@@ -909,11 +908,11 @@ namespace IxleLin
             convert.leadId = leadId;
             convert.contactId = contactId;
             convert.accountId = accountId;
-            convert.overwriteLeadSource = (bool)(overWriteLeadSource == true);
-            convert.doNotCreateOpportunity = (bool)(doNotCreateOpportunity == true);
+            convert.overwriteLeadSource = overWriteLeadSource;
+            convert.doNotCreateOpportunity = doNotCreateOpportunity;
             convert.opportunityName = opportunityName;
             convert.convertedStatus = convertedStatus;
-            convert.sendNotificationEmail = (bool)(sendEmailToOwner == true);
+            convert.sendNotificationEmail = sendEmailToOwner;
 
             LeadConvertResult[] convertResults = null;
 
