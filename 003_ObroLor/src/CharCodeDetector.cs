@@ -368,9 +368,9 @@ namespace ObroLor
                     else
                     {
                         b3 = i + 1 < datasize ? data[i + 1] : (byte)0;
-                        byte b4_1 = i + 2 < datasize ? data[i + 2] : (byte)0;
+                        b4 = i + 2 < datasize ? data[i + 2] : (byte)0;
                         if (0x80 <= b2 && b2 <= 0xbf && 0x80 <= b3 && b3 <= 0xbf &&
-                          0x80 <= b4_1 && b4_1 <= 0xbf)
+                          0x80 <= b4 && b4 <= 0xbf)
                         {
                             if (isUTF8) {
                                 utfCount += 6;
@@ -388,11 +388,11 @@ namespace ObroLor
             }
 
             i = len;
-            int sbcCount = 0;
+            int sjisCount = 0;
             // Each pass starts its flag from the previous one's, so the scores carry a small
             // dependence on order.
-            bool isSBC = isUTF8;
-            while (sbcCount >= 0 && i < datasize)
+            bool isSJIS = isUTF8;
+            while (sjisCount >= 0 && i < datasize)
             {
                 b1 = data[i++];
                 if (0x80 <= b1)
@@ -400,24 +400,24 @@ namespace ObroLor
                     // 0x80, 0xA0 and 0xFD to 0xFF never appear as Shift_JIS bytes.
                     if (b1 == 0x80 || b1 == 0xa0 || 0xfd <= b1)
                     {
-                        sbcCount = -1;
+                        sjisCount = -1;
                     }
                     else if ((0x80 < b1 && b1 < 0xa0) || 0xdf < b1)
                     {
                         b2 = i < datasize ? data[i] : (byte)0;
                         if (b2 < 0x40 || b2 == 0x7f || 0xfc < b2)
                         {
-                            sbcCount = -1;
+                            sjisCount = -1;
                         }
                         else
                         {
-                            if (isSBC)
+                            if (isSJIS)
                             {
-                                sbcCount += 2;
+                                sjisCount += 2;
                             }
                             else {
-                                sbcCount++;
-                                isSBC = true;
+                                sjisCount++;
+                                isSJIS = true;
                             }
                             i++;
                         }
@@ -426,22 +426,22 @@ namespace ObroLor
                     {
                         // A single byte in 0xA1 to 0xDF is half-width katakana; it scores only
                         // when it does not follow a double-byte character.
-                        if (isSBC)
+                        if (isSJIS)
                         {
-                            isSBC = false;
+                            isSJIS = false;
                         }
                         else
                         {
-                            sbcCount++;
+                            sjisCount++;
                         }
                     }
                 }
             }
 
             i = len;
-            int mbcCount = 0;
-            bool isMBC = isSBC;
-            while (mbcCount >= 0 && i < datasize)
+            int eucCount = 0;
+            bool isEUC = isSJIS;
+            while (eucCount >= 0 && i < datasize)
             {
                 b1 = data[i++];
                 if (0x80 <= b1)
@@ -453,16 +453,16 @@ namespace ObroLor
                     {
                         if (b2 < 0xa1 || 0xdf < b2)
                         {
-                            mbcCount = -1;
+                            eucCount = -1;
                         }
                         else
                         {
-                            if (!isMBC)
+                            if (!isEUC)
                             {
-                                mbcCount += 2;
+                                eucCount += 2;
                             } else {
-                                mbcCount++;
-                                isMBC = false;
+                                eucCount++;
+                                isEUC = false;
                             }
                             i++;
                         }
@@ -472,31 +472,31 @@ namespace ObroLor
                         // The third byte of a 0x8F sequence is checked only when it exists.
                         if (b2 < 0xa1 || (i + 1 < datasize && data[i + 1] < 0xa1))
                         {
-                            mbcCount = -1;
+                            eucCount = -1;
                         }
                         else
                         {
-                            if (isMBC) {
-                                mbcCount += 3;
+                            if (isEUC) {
+                                eucCount += 3;
                             } else {
-                                mbcCount++;
-                                isMBC = true;
+                                eucCount++;
+                                isEUC = true;
                             }
                             i += 2;
                         }
                     }
                     else if (b1 < 0xa1 || b2 < 0xa1)
                     {
-                        mbcCount = -1;
+                        eucCount = -1;
                     }
                     else
                     {
-                        if (isMBC)
+                        if (isEUC)
                         {
-                            mbcCount += 2;
+                            eucCount += 2;
                         } else {
-                            mbcCount++;
-                            isMBC = true;
+                            eucCount++;
+                            isEUC = true;
                         }
                         i++;
                     }
@@ -505,15 +505,15 @@ namespace ObroLor
 
             // EUC wins only when it beats both others; ties between UTF-8 and Shift_JIS go to
             // Shift_JIS, and when every score is -1 the data is binary.
-            if (mbcCount > sbcCount && mbcCount > utfCount)
+            if (eucCount > sjisCount && eucCount > utfCount)
             {
                 return CharCode.EUC;
             }
-            else if (utfCount > sbcCount)
+            else if (utfCount > sjisCount)
             {
                 return CharCode.UTF8N;
             }
-            else if (sbcCount > -1)
+            else if (sjisCount > -1)
             {
                 return CharCode.SJIS;
             }

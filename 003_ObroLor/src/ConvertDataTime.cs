@@ -63,7 +63,7 @@ namespace ObroLor
             DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
             //ローカル時刻を求める
-            DateTime jstDT = new DateTime(dt.Ticks + Convert.ToInt64(inputData) * 10000, DateTimeKind.Utc);
+            DateTime jstDT = new DateTime(dt.Ticks + inputData * 10000, DateTimeKind.Utc);
             // The result depends on the machine's time zone, so the same input gives different
             // wall-clock times on different PCs.
             DateTime jst = jstDT.ToLocalTime();
