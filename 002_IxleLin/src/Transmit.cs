@@ -17,6 +17,8 @@ namespace IxleLin
         private ProgressBar progressBar;
         private Button button;
         private Connection connection = new Connection();
+        private Thread worker;
+        private volatile bool stopping;
 
         public Transmit()
         {
@@ -74,7 +76,7 @@ namespace IxleLin
             }
             connection.transmit = this;
 
-            Thread worker = new Thread(() =>
+            worker = new Thread(() =>
             {
                 if (check)
                 {
@@ -97,6 +99,13 @@ namespace IxleLin
 
         private void OnUIThread(MethodInvoker action)
         {
+            if (stopping && this.InvokeRequired)
+            {
+                // After 中止 the worker closes the dialog at its next report, between its calls,
+                // and waits there for the process to end.
+                this.Invoke((MethodInvoker)(() => this.Close()));
+                Thread.Sleep(Timeout.Infinite);
+            }
             try
             {
                 if (this.InvokeRequired)
@@ -108,7 +117,7 @@ namespace IxleLin
                     action();
                 }
             }
-            catch (ObjectDisposedException)
+            catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
             {
                 // the dialog was closed by 中止 while the worker still reports
             }
@@ -145,6 +154,13 @@ namespace IxleLin
 
         public void TransmitClose()
         {
+            if (!this.InvokeRequired && worker.IsAlive)
+            {
+                // 中止 hides the dialog; the worker closes it when it is out of its current call.
+                stopping = true;
+                this.Hide();
+                return;
+            }
             OnUIThread(() => this.Close());
         }
     }
