@@ -119,7 +119,7 @@ namespace IxleLin
             }
             catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
             {
-                // the dialog was closed by 中止 while the worker still reports
+                // the dialog was closed while the worker still reports
             }
         }
 
